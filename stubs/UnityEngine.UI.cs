@@ -12,6 +12,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
 
+        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
+
         public void Invoke(T0 arg0)
         {
             foreach (var listener in _listeners.ToArray())
@@ -49,5 +51,10 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+
+        /// <summary>
+        /// Sets the value and raises no event.
+        /// </summary>
+        public void SetValueWithoutNotify(float input) => _value = input;
     }
 }

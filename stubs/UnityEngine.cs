@@ -146,7 +146,15 @@ namespace UnityEngine
         /// </summary>
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            Time.Schedule(() => Send(methodName), time, repeatRate);
+            Time.Schedule(this, methodName, time, repeatRate);
+        }
+
+        /// <summary>
+        /// Stops the repeating calls of the named method on this script.
+        /// </summary>
+        public void CancelInvoke(string methodName)
+        {
+            Time.Cancel(this, methodName);
         }
 
         internal void Send(string methodName)
@@ -162,7 +170,8 @@ namespace UnityEngine
     {
         private sealed class Repeat
         {
-            public Action Call;
+            public MonoBehaviour Script;
+            public string Method;
             public double Due;
             public double Rate;
         }
@@ -170,9 +179,14 @@ namespace UnityEngine
         private static readonly List<Repeat> _repeats = new List<Repeat>();
         private static double _now;
 
-        internal static void Schedule(Action call, float time, float repeatRate)
+        internal static void Schedule(MonoBehaviour script, string method, float time, float repeatRate)
         {
-            _repeats.Add(new Repeat { Call = call, Due = _now + time, Rate = repeatRate });
+            _repeats.Add(new Repeat { Script = script, Method = method, Due = _now + time, Rate = repeatRate });
+        }
+
+        internal static void Cancel(MonoBehaviour script, string method)
+        {
+            _repeats.RemoveAll(r => r.Script == script && r.Method == method);
         }
 
         /// <summary>
@@ -192,7 +206,7 @@ namespace UnityEngine
 
                 _now = next.Due;
                 next.Due += next.Rate;
-                next.Call();
+                next.Script.Send(next.Method);
             }
 
             _now = end;
