@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Events;
@@ -24,6 +25,8 @@ public class CarsBodyColor_Game : MonoBehaviour
     private Color _reflectionSpecular, _fresnelColor;
     private float _metallic, _smoothness, _reflGloss, _fresnelPower;
 
+    //This car's handler on each shared slider
+    private readonly Dictionary<Slider, UnityAction<float>> _listeners = new Dictionary<Slider, UnityAction<float>>();
 
     private void OnEnable()
     {
@@ -66,51 +69,64 @@ public class CarsBodyColor_Game : MonoBehaviour
         //Activate and assign Sliders
 
         //Body Color
-        _bodyColor_R.value = PlayerPrefs.GetFloat("redColor_" + _carName, _carBodyMat.color.r);
-        _bodyColor_G.value = PlayerPrefs.GetFloat("greenColor_" + _carName, _carBodyMat.color.g);
-        _bodyColor_B.value = PlayerPrefs.GetFloat("blueColor_" + _carName, _carBodyMat.color.b);
-        _metallicSlider.value = PlayerPrefs.GetFloat("_metallic_" + _carName, _metallic);
-        _smoothnessSlider.value = PlayerPrefs.GetFloat("_smoothness_" + _carName, _smoothness);
+        _bodyColor_R.SetValueWithoutNotify(PlayerPrefs.GetFloat("redColor_" + _carName, _carBodyMat.color.r));
+        _bodyColor_G.SetValueWithoutNotify(PlayerPrefs.GetFloat("greenColor_" + _carName, _carBodyMat.color.g));
+        _bodyColor_B.SetValueWithoutNotify(PlayerPrefs.GetFloat("blueColor_" + _carName, _carBodyMat.color.b));
+        _metallicSlider.SetValueWithoutNotify(PlayerPrefs.GetFloat("_metallic_" + _carName, _metallic));
+        _smoothnessSlider.SetValueWithoutNotify(PlayerPrefs.GetFloat("_smoothness_" + _carName, _smoothness));
 
-        // Applies the loaded values once, since setting .value above raised no handler from this
-        // script.
+        // Applies the loaded values once, since loading them above raised no handler, neither this
+        // script's nor that of another car still bound to the shared sliders.
         UpdateLocalCarBodyColor();
 
-        // Listeners are added on each enable and never removed, and the sliders are shared. A
-        // second enable therefore adds a second set of handlers that runs alongside the first.
-        _bodyColor_R.onValueChanged.AddListener(a => { ValueChangeCheck_Color_R(); });
-        _bodyColor_G.onValueChanged.AddListener(a => { ValueChangeCheck_Color_G(); });
-        _bodyColor_B.onValueChanged.AddListener(a => { ValueChangeCheck_Color_B(); });
-        _metallicSlider.onValueChanged.AddListener(a => { ValueChangeCheck_MetallicSlider(); });
-        _smoothnessSlider.onValueChanged.AddListener(a => { ValueChangeCheck_SmoothnessSlider(); });
+        // Listeners are added on each enable and removed on disable, as the sliders are shared.
+        _bodyColor_R.onValueChanged.AddListener(_listeners[_bodyColor_R] = a => { ValueChangeCheck_Color_R(); });
+        _bodyColor_G.onValueChanged.AddListener(_listeners[_bodyColor_G] = a => { ValueChangeCheck_Color_G(); });
+        _bodyColor_B.onValueChanged.AddListener(_listeners[_bodyColor_B] = a => { ValueChangeCheck_Color_B(); });
+        _metallicSlider.onValueChanged.AddListener(_listeners[_metallicSlider] = a => { ValueChangeCheck_MetallicSlider(); });
+        _smoothnessSlider.onValueChanged.AddListener(_listeners[_smoothnessSlider] = a => { ValueChangeCheck_SmoothnessSlider(); });
 
 
         //Specular
-        _bodySpecular_R.value = PlayerPrefs.GetFloat("redSpecular_" + _carName, _reflectionSpecular.r);
-        _bodySpecular_G.value = PlayerPrefs.GetFloat("greenSpecular_" + _carName, _reflectionSpecular.g);
-        _bodySpecular_B.value = PlayerPrefs.GetFloat("blueSpecular_" + _carName, _reflectionSpecular.b);
-        _reflGlossSlider.value = PlayerPrefs.GetFloat("_reflGloss_" + _carName, _reflGloss);
+        _bodySpecular_R.SetValueWithoutNotify(PlayerPrefs.GetFloat("redSpecular_" + _carName, _reflectionSpecular.r));
+        _bodySpecular_G.SetValueWithoutNotify(PlayerPrefs.GetFloat("greenSpecular_" + _carName, _reflectionSpecular.g));
+        _bodySpecular_B.SetValueWithoutNotify(PlayerPrefs.GetFloat("blueSpecular_" + _carName, _reflectionSpecular.b));
+        _reflGlossSlider.SetValueWithoutNotify(PlayerPrefs.GetFloat("_reflGloss_" + _carName, _reflGloss));
 
         UpdateLocalCarBodySpecular();
 
-        _bodySpecular_R.onValueChanged.AddListener(a => { ValueChangeCheck_Specular_R(); });
-        _bodySpecular_G.onValueChanged.AddListener(a => { ValueChangeCheck_Specular_G(); });
-        _bodySpecular_B.onValueChanged.AddListener(a => { ValueChangeCheck_Specular_B(); });
-        _reflGlossSlider.onValueChanged.AddListener(a => { ValueChangeCheck_ReflGlossSlider(); });
+        _bodySpecular_R.onValueChanged.AddListener(_listeners[_bodySpecular_R] = a => { ValueChangeCheck_Specular_R(); });
+        _bodySpecular_G.onValueChanged.AddListener(_listeners[_bodySpecular_G] = a => { ValueChangeCheck_Specular_G(); });
+        _bodySpecular_B.onValueChanged.AddListener(_listeners[_bodySpecular_B] = a => { ValueChangeCheck_Specular_B(); });
+        _reflGlossSlider.onValueChanged.AddListener(_listeners[_reflGlossSlider] = a => { ValueChangeCheck_ReflGlossSlider(); });
 
 
         //Fresnel
-        _bodyFresnel_R.value = PlayerPrefs.GetFloat("redFresnel_" + _carName, _fresnelColor.r);
-        _bodyFresnel_G.value = PlayerPrefs.GetFloat("greenFresnel_" + _carName, _fresnelColor.g);
-        _bodyFresnel_B.value = PlayerPrefs.GetFloat("blueFresnel_" + _carName, _fresnelColor.b);
-        _fresnelPowerSlider.value = PlayerPrefs.GetFloat("_fresnelPower_" + _carName, _fresnelPower);
+        _bodyFresnel_R.SetValueWithoutNotify(PlayerPrefs.GetFloat("redFresnel_" + _carName, _fresnelColor.r));
+        _bodyFresnel_G.SetValueWithoutNotify(PlayerPrefs.GetFloat("greenFresnel_" + _carName, _fresnelColor.g));
+        _bodyFresnel_B.SetValueWithoutNotify(PlayerPrefs.GetFloat("blueFresnel_" + _carName, _fresnelColor.b));
+        _fresnelPowerSlider.SetValueWithoutNotify(PlayerPrefs.GetFloat("_fresnelPower_" + _carName, _fresnelPower));
 
         UpdateLocalCarBodyFresnel();
 
-        _bodyFresnel_R.onValueChanged.AddListener(a => { ValueChangeCheck_Fresnel_R(); });
-        _bodyFresnel_G.onValueChanged.AddListener(a => { ValueChangeCheck_Fresnel_G(); });
-        _bodyFresnel_B.onValueChanged.AddListener(a => { ValueChangeCheck_Fresnel_B(); });
-        _fresnelPowerSlider.onValueChanged.AddListener(a => { ValueChangeCheck_FresnelSlider(); });
+        _bodyFresnel_R.onValueChanged.AddListener(_listeners[_bodyFresnel_R] = a => { ValueChangeCheck_Fresnel_R(); });
+        _bodyFresnel_G.onValueChanged.AddListener(_listeners[_bodyFresnel_G] = a => { ValueChangeCheck_Fresnel_G(); });
+        _bodyFresnel_B.onValueChanged.AddListener(_listeners[_bodyFresnel_B] = a => { ValueChangeCheck_Fresnel_B(); });
+        _fresnelPowerSlider.onValueChanged.AddListener(_listeners[_fresnelPowerSlider] = a => { ValueChangeCheck_FresnelSlider(); });
+    }
+
+    /// <summary>
+    /// Takes this car's handlers off the shared sliders, so a disabled or destroyed car no longer
+    /// follows them. OnEnable adds them again.
+    /// </summary>
+    private void OnDisable()
+    {
+        foreach (var listener in _listeners)
+        {
+            listener.Key.onValueChanged.RemoveListener(listener.Value);
+        }
+
+        _listeners.Clear();
     }
 
     #region BodyColorChange

@@ -23,9 +23,11 @@ public class CarPaintTests
         Assert.Equal(_saved, Values(sliders));
         Assert.Equal(_saved, MaterialValues(material));
 
-        var (_, freshMaterial, freshSliders) = EnableGameCar("Job1Fresh(Clone)");
+        var (_, freshMaterial, freshSliders) = EnableGameCar("Job1Fresh(Clone)", sliders);
         Assert.Equal(_materialDefaults, Values(freshSliders));
         Assert.Equal(_materialDefaults, MaterialValues(freshMaterial));
+        Assert.Equal(_saved, MaterialValues(material));
+        Assert.Equal(_saved, SavedValues("Job1"));
     }
 
     [Fact]
@@ -48,6 +50,12 @@ public class CarPaintTests
 
         var savedKeys = groups.Select(group => group.Last()).ToArray();
         var expectedSaved = Enumerable.Range(0, 13).Select(i => savedKeys.Contains(i) ? 0.95f : float.NaN);
+        Assert.Equal(expectedSaved, SavedValues("Job2"));
+
+        car.SetActive(false);
+        var painted = MaterialValues(material);
+        sliders[0].value = 0.5f;
+        Assert.Equal(painted, MaterialValues(material));
         Assert.Equal(expectedSaved, SavedValues("Job2"));
     }
 
@@ -110,10 +118,11 @@ public class CarPaintTests
         Assert.Equal(_saved, Values(gameSliders));
     }
 
-    private static (GameObject car, Material material, Slider[] sliders) EnableGameCar(string name)
+    private static (GameObject car, Material material, Slider[] sliders) EnableGameCar(string name,
+        Slider[] sliders = null)
     {
         var body = Scene.Body();
-        var sliders = Scene.Sliders();
+        sliders ??= Scene.Sliders();
         var manager = Scene.Manager(sliders);
         manager.gameObject.SetActive(true);
         var car = Scene.GameCar(name, body, manager);
