@@ -63,7 +63,7 @@ public class CarsBodyColor_Showroom : MonoBehaviour
         
         
         // Refreshes the material every 0.24 s, starting at once, as well as on every slider
-        // change. Nothing here cancels it on disable.
+        // change. OnDisable cancels it.
         InvokeRepeating("OptimUpdate", 0, 0.24f);
         
     }
@@ -114,6 +114,8 @@ public class CarsBodyColor_Showroom : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
+        CancelInvoke("OptimUpdate");
+
         //Save Preferences
         PlayerPrefs.SetFloat("redColor_" + _carName, _bodyColor_R.value);
         PlayerPrefs.SetFloat("greenColor_" + _carName, _bodyColor_G.value);
