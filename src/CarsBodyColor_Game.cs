@@ -34,9 +34,9 @@ public class CarsBodyColor_Game : MonoBehaviour
         _carBodyMat = _gameCarBody.GetComponent<Renderer>().material;
 
         //Get Material Properties
-        _metallic = _carBodyMat.GetFloat("_Metallic");
         // The material's current values act as the defaults below, so a car with no saved prefs
         // starts from its material's own look.
+        _metallic = _carBodyMat.GetFloat("_Metallic");
         _smoothness = _carBodyMat.GetFloat("_Glossiness");
         _reflectionSpecular = _carBodyMat.GetColor("_ReflectionSpecular");
         _reflGloss = _carBodyMat.GetFloat("_ReflectionGlossiness");
@@ -44,10 +44,9 @@ public class CarsBodyColor_Game : MonoBehaviour
         _fresnelPower = _carBodyMat.GetFloat("_FresnelPower");
 
         //Adjust name
-        var sb = new StringBuilder(gameObject.name);
         // Removing "(Clone)" makes a spawned copy use the same keys as the showroom car, which
         // saves under its plain object name. For example "Car1(Clone)" reads "redColor_Car1".
-        _carName = sb.Replace("(Clone)", "").ToString();
+        _carName = new StringBuilder(gameObject.name).Replace("(Clone)", "").ToString();
 
         //Find sliders
         _bodyColor_R = _rccCarControllerV3.GameManager.CarBody_Color_R;
