@@ -4,9 +4,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job, through the scene that example/ builds. The engine stand-in's state is static,
-/// as Unity's is, so the tests stay in this one class (one collection) and each car has its own
-/// name. Value arrays follow the slider order of <see cref="Scene"/>.
+/// One test for each thing the scripts do, through the scene that example/ builds. The engine
+/// stand-in's state is static, as Unity's is, so the tests stay in this one class (one collection)
+/// and each car has its own name. Value arrays follow the slider order of <see cref="Scene"/>.
 /// </summary>
 public class CarPaintTests
 {
@@ -18,22 +18,22 @@ public class CarPaintTests
     [Fact]
     public void GameCar_OnEnable_LoadsSavedValuesOrStartsFromItsMaterial()
     {
-        Save("Job1", _saved);
-        var (_, material, sliders) = EnableGameCar("Job1(Clone)");
+        Save("LoadedCar", _saved);
+        var (_, material, sliders) = EnableGameCar("LoadedCar(Clone)");
         Assert.Equal(_saved, Values(sliders));
         Assert.Equal(_saved, MaterialValues(material));
 
-        var (_, freshMaterial, freshSliders) = EnableGameCar("Job1Fresh(Clone)", sliders);
+        var (_, freshMaterial, freshSliders) = EnableGameCar("UnsavedCar(Clone)", sliders);
         Assert.Equal(_materialDefaults, Values(freshSliders));
         Assert.Equal(_materialDefaults, MaterialValues(freshMaterial));
         Assert.Equal(_saved, MaterialValues(material));
-        Assert.Equal(_saved, SavedValues("Job1"));
+        Assert.Equal(_saved, SavedValues("LoadedCar"));
     }
 
     [Fact]
     public void GameCar_SliderMove_AppliesItsGroupAndSavesOnlyItsKey()
     {
-        var (car, material, sliders) = EnableGameCar("Job2(Clone)");
+        var (car, material, sliders) = EnableGameCar("MovedCar(Clone)");
         var paint = car.GetComponent<CarsBodyColor_Game>();
         var zero = new Vector3(0f, 0f, 0f);
         int[][] groups = { new[] { 0, 1, 2, 3, 4 }, new[] { 5, 6, 7, 8 }, new[] { 9, 10, 11, 12 } };
@@ -44,26 +44,26 @@ public class CarPaintTests
             paint.ChangeCarBodyFresnel(zero, 0f);
             sliders[group.Last()].value = 0.95f;
 
-            var expected = Enumerable.Range(0, 13).Select(i => group.Contains(i) ? sliders[i].value : 0f);
+            var expected = Enumerable.Range(0, Scene.Keys.Length).Select(i => group.Contains(i) ? sliders[i].value : 0f);
             Assert.Equal(expected, MaterialValues(material));
         }
 
         var savedKeys = groups.Select(group => group.Last()).ToArray();
-        var expectedSaved = Enumerable.Range(0, 13).Select(i => savedKeys.Contains(i) ? 0.95f : float.NaN);
-        Assert.Equal(expectedSaved, SavedValues("Job2"));
+        var expectedSaved = Enumerable.Range(0, Scene.Keys.Length).Select(i => savedKeys.Contains(i) ? 0.95f : float.NaN);
+        Assert.Equal(expectedSaved, SavedValues("MovedCar"));
 
         car.SetActive(false);
         var painted = MaterialValues(material);
         sliders[0].value = 0.5f;
         Assert.Equal(painted, MaterialValues(material));
-        Assert.Equal(expectedSaved, SavedValues("Job2"));
+        Assert.Equal(expectedSaved, SavedValues("MovedCar"));
     }
 
     [Fact]
     public void GameCar_ChangeMethods_ChangeTheMaterialOnly()
     {
-        Save("Job3", _saved);
-        var (car, material, sliders) = EnableGameCar("Job3(Clone)");
+        Save("ChangedCar", _saved);
+        var (car, material, sliders) = EnableGameCar("ChangedCar(Clone)");
         var paint = car.GetComponent<CarsBodyColor_Game>();
 
         paint.ChangeCarColor(new Vector3(0.01f, 0.02f, 0.03f), 0.04f, 0.05f);
@@ -73,16 +73,16 @@ public class CarPaintTests
         Assert.Equal(new[] { 0.01f, 0.02f, 0.03f, 0.04f, 0.05f, 0.06f, 0.07f, 0.08f, 0.09f, 0.11f, 0.12f, 0.13f, 3f },
             MaterialValues(material));
         Assert.Equal(_saved, Values(sliders));
-        Assert.Equal(_saved, SavedValues("Job3"));
+        Assert.Equal(_saved, SavedValues("ChangedCar"));
     }
 
     [Fact]
     public void Showroom_OnEnable_AppliesLoadedValuesOnRefreshAndSliderMovesAtOnce()
     {
-        Save("Job4", _saved);
+        Save("ShowroomLoadedCar", _saved);
         var body = Scene.Body();
         var sliders = Scene.Sliders();
-        Scene.ShowroomCar("Job4", body, sliders).SetActive(true);
+        Scene.ShowroomCar("ShowroomLoadedCar", body, sliders).SetActive(true);
         var material = body.GetComponent<Renderer>().material;
         Assert.Equal(_saved, Values(sliders));
         Assert.Equal(_materialDefaults, MaterialValues(material));
@@ -103,18 +103,18 @@ public class CarPaintTests
     {
         var body = Scene.Body();
         var sliders = Scene.Sliders();
-        var car = Scene.ShowroomCar("Job5", body, sliders);
+        var car = Scene.ShowroomCar("ShowroomSavedCar", body, sliders);
         car.SetActive(true);
         for (var i = 0; i < sliders.Length; i++)
         {
             sliders[i].value = _saved[i];
         }
 
-        Assert.All(SavedValues("Job5"), value => Assert.Equal(float.NaN, value));
+        Assert.All(SavedValues("ShowroomSavedCar"), value => Assert.Equal(float.NaN, value));
         car.SetActive(false);
-        Assert.Equal(_saved, SavedValues("Job5"));
+        Assert.Equal(_saved, SavedValues("ShowroomSavedCar"));
 
-        var (_, _, gameSliders) = EnableGameCar("Job5(Clone)");
+        var (_, _, gameSliders) = EnableGameCar("ShowroomSavedCar(Clone)");
         Assert.Equal(_saved, Values(gameSliders));
     }
 
